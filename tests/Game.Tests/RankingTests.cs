@@ -1,0 +1,144 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using UnityEngine.UI;
+using Xunit;
+
+public class RankingTests : GameTest
+{
+    [Fact]
+    public void OwnScoreSuccessStoresScoreAndRankThenLoadsTheProfileAndRankers()
+    {
+        BuildGame();
+        Social.scores[Social.localUser.id] = 2000;
+        StaticContainer.isReadyRankerInfos = false;
+
+        EngineLoop.Frame(Scenes.FRAME_STEP);
+
+        Assert.Equal(2000f, StaticContainer.gamecenterScore);
+        Assert.Equal(1 + Social.scores.Values.Count(value => value > 2000), StaticContainer.gamecenterRank);
+        Assert.False(StaticContainer.isConnectingScore);
+        Assert.False(StaticContainer.isConnectingRank);
+        Assert.Equal(Social.localUser.userName, ProfileLoader.instance.myName);
+        Assert.True(StaticContainer.isReadyRankerInfos);
+        foreach (KeyValuePair<string, long> score in Social.scores.Where(score => score.Value != 2000))
+        {
+            Dictionary<int, List<IScore>> rankers = score.Value > 2000 ? StaticContainer.highRankerDic : StaticContainer.lowRankerDic;
+            IScore ranker = rankers.Values.SelectMany(list => list).Single(s => s.userID == score.Key);
+            Assert.Contains(ranker, rankers[ranker.rank]);
+        }
+    }
+
+    [Fact]
+    public void OwnScoreFailureOnlyLogs()
+    {
+        BuildGame();
+        Social.scores.Remove(Social.localUser.id);
+        StaticContainer.isReadyRankerInfos = false;
+
+        EngineLoop.Frame(Scenes.FRAME_STEP);
+
+        Assert.Equal("My score call back - fail", StaticContainer.myScoreLog);
+        Assert.False(StaticContainer.isConnectingScore);
+        Assert.Equal(string.Empty, ProfileLoader.instance.myName);
+        Assert.False(StaticContainer.isReadyRankerInfos);
+    }
+
+    [Fact]
+    public void RankerCallbackStoresRankersOnlyWhenTheNeededSideHasEntries()
+    {
+        Scenes.Start();
+        Dictionary<int, List<IScore>> some = new Dictionary<int, List<IScore>> { [2] = new List<IScore> { new Score() } };
+        Dictionary<int, List<IScore>> none = new Dictionary<int, List<IScore>>();
+        StaticContainer.isReadyRankerInfos = false;
+
+        StaticContainer.GetGamecenterRankerCallback(null, null);
+        Assert.Equal("Rankers call back - fail1", StaticContainer.myScoreLog);
+        StaticContainer.gamecenterRank = 3;
+        StaticContainer.GetGamecenterRankerCallback(none, some);
+        Assert.Equal("Rankers call back - fail2", StaticContainer.myScoreLog);
+        StaticContainer.gamecenterRank = 1;
+        StaticContainer.GetGamecenterRankerCallback(some, none);
+        Assert.Equal("Rankers call back - fail3", StaticContainer.myScoreLog);
+        Assert.False(StaticContainer.isReadyRankerInfos);
+
+        StaticContainer.GetGamecenterRankerCallback(none, some);
+        Assert.Equal("Rankers call back - success", StaticContainer.myScoreLog);
+        Assert.True(StaticContainer.isReadyRankerInfos);
+        Assert.Same(none, StaticContainer.highRankerDic);
+        Assert.Same(some, StaticContainer.lowRankerDic);
+    }
+
+    [Fact]
+    public void OwnProfileKeepsAVariedPictureAndCountsAOneColourPictureAsDefault()
+    {
+        Texture2D variedPicture = Scenes.Picture(1);
+        Social.users["plain"] = new UserProfile { id = "plain", userName = "Plain", image = new Texture2D(4, 4) };
+        Social.users["varied"] = new UserProfile { id = "varied", userName = "Varied", image = variedPicture };
+
+        Scenes.Start();
+        ProfileLoader.instance.LoadMyProfile("plain");
+        Assert.Equal("Plain", ProfileLoader.instance.myName);
+        Assert.True(ProfileLoader.instance.isDefaultImage);
+        Assert.Null(ProfileLoader.instance.myProfileImage);
+
+        Scenes.Start();
+        ProfileLoader.instance.LoadMyProfile("varied");
+        Assert.Equal("Varied", ProfileLoader.instance.myName);
+        Assert.False(ProfileLoader.instance.isDefaultImage);
+        Assert.Same(variedPicture, ProfileLoader.instance.myProfileImage.texture);
+    }
+
+    [Fact]
+    public void SixSlotsLoadInTurnAnUnknownUserStaysLoadingAndTheWaitedSlotGoesToTheBoard()
+    {
+        BuildGame();
+        ProfileLoader loader = ProfileLoader.instance;
+        RankingManager ranking = RankingManager.instance;
+        string[] ids = { "player1", "player2", "nobody", "player3", "player4", "player0" };
+        loader.WaitRankingBoardProfileImage(4);
+
+        for (int i = 0; i < ids.Length; i++) loader.LoadProfile(i, ids[i]);
+        Assert.Equal(ids.Length, loader.promiseList.Count);
+        loader.StartProfilePromise();
+        Assert.Empty(loader.promiseList);
+
+        for (int i = 0; i < ids.Length; i++)
+        {
+            bool isKnown = Social.users.ContainsKey(ids[i]);
+            Assert.Equal(isKnown ? Social.users[ids[i]].userName : "Loading...", ranking.idTexts[i].text);
+            Assert.Equal(!isKnown, ranking.profileImageLoadingObjs[i].activeSelf);
+            Assert.Equal(!isKnown, loader.isConnectingProfiles[i]);
+            if (isKnown) Assert.Same(Social.users[ids[i]].image, ranking.profileImages[i].sprite.texture);
+            else Assert.Same(ranking.defaultProfileSprite, ranking.profileImages[i].sprite);
+        }
+        Assert.Same(ranking.profileImages[4].sprite, ranking.rankingBoardProfileImage.sprite);
+        Assert.Same(ranking.profileImages[4].sprite, StaticContainer.challengeProfileSprite);
+
+        loader.LoadProfile(2, "player1");
+        Assert.Empty(loader.promiseList);
+    }
+
+    [Fact]
+    public void LoadedSlotIsDrawnFromItsCacheUntilSetNeedProfiles()
+    {
+        BuildGame();
+        ProfileLoader loader = ProfileLoader.instance;
+        Text idText = RankingManager.instance.idTexts[0];
+        string oldName = Social.users["player1"].userName;
+        loader.LoadProfile(0, "player1");
+        loader.StartProfilePromise();
+        Social.users["player1"] = new UserProfile { id = "player1", userName = "Renamed", image = Scenes.Picture(7) };
+        idText.text = string.Empty;
+
+        loader.LoadProfile(0, "player1");
+        Assert.Empty(loader.promiseList);
+        Assert.Equal(oldName, idText.text);
+
+        loader.SetNeedProfiles();
+        loader.LoadProfile(0, "player1");
+        loader.StartProfilePromise();
+        Assert.Equal("Renamed", idText.text);
+    }
+}
