@@ -80,7 +80,7 @@ static string Status()
         bool isSpecial = shop.costumeType == ShopManager.COSTUME_TYPE.SPECIAL;
         string[] outfits = isSpecial ? shop.specialPlayerStates : shop.normalPlayerStates;
         parts.Add("coin text: " + shop.coinText.text);
-        parts.Add("outfit: " + (isSpecial ? "special " : "uniform ") + outfits[Math.Max(shop.curCostume, 0)]);
+        parts.Add("outfit: " + (isSpecial ? "special " : "uniform ") + outfits[shop.curCostume]);
         parts.Add("ball: " + shop.ballStates[shop.curBall]);
     }
     return string.Join("  ", parts);
