@@ -112,12 +112,17 @@ public static class Scenes
     /// </summary>
     private static T Add<T>(Func<string, int> slots) where T : MonoBehaviour
     {
-        GameObject obj = new GameObject(typeof(T).Name);
+        return (T)Add(typeof(T), typeof(T).Name, slots);
+    }
+
+    private static Component Add(Type type, string name, Func<string, int> slots)
+    {
+        GameObject obj = new GameObject(name);
         obj.SetActive(false);
-        T script = obj.AddComponent<T>();
-        Fill(script, slots);
+        Component component = obj.AddComponent(type);
+        Fill(component, slots);
         obj.SetActive(true);
-        return script;
+        return component;
     }
 
     /// <summary>
@@ -155,6 +160,8 @@ public static class Scenes
         if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
         if (type == typeof(RuntimeAnimatorController)) return new RuntimeAnimatorController { name = name };
 
+        if (type != typeof(GameObject)) return Add(type, name, field => 0);
+
         GameObject obj = new GameObject(name);
         if (name.Contains("Gotcha"))
         {
@@ -162,10 +169,6 @@ public static class Scenes
             obj.AddComponent<ParticleSystem>();
             obj.AddComponent<ParticleAnimator>();
         }
-        if (type == typeof(GameObject)) return obj;
-
-        Component component = obj.AddComponent(type);
-        Fill(component, field => 0);
-        return component;
+        return obj;
     }
 }
