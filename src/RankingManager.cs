@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SocialPlatforms;
@@ -48,7 +49,7 @@ public class RankingManager : MonoBehaviour
 
     /// <summary>
     /// Asks for the scores again and hands on those ranked above the player and those below, each
-    /// keyed by rank.
+    /// keyed by rank; once the callback has stored them, the board shows them.
     /// </summary>
     public void CallRankUserInfo()
     {
@@ -66,6 +67,27 @@ public class RankingManager : MonoBehaviour
                 rankers[score.rank].Add(score);
             }
             StaticContainer.GetGamecenterRankerCallback(highRankers, lowRankers);
+            if (StaticContainer.isReadyRankerInfos && StaticContainer.highRankerDic == highRankers) ShowRankers();
         });
+    }
+
+    /// <summary>
+    /// Fills the slots, in rank order, with the rankers nearest the player on the side that the
+    /// callback needs: above the player, or below at rank 1. The nearest one's picture also goes
+    /// to the ranking board.
+    /// </summary>
+    private void ShowRankers()
+    {
+        bool isFirst = StaticContainer.gamecenterRank == 1;
+        Dictionary<int, List<IScore>> rankerDic = isFirst ? StaticContainer.lowRankerDic : StaticContainer.highRankerDic;
+        List<IScore> rankers = rankerDic.OrderBy(pair => pair.Key).SelectMany(pair => pair.Value).ToList();
+        List<IScore> nearest = isFirst ? rankers.Take(profileImages.Length).ToList() : rankers.Skip(rankers.Count - profileImages.Length).ToList();
+
+        for (int i = 0; i < nearest.Count; i++)
+        {
+            ProfileLoader.instance.LoadProfile(i, nearest[i].userID);
+        }
+        ProfileLoader.instance.WaitRankingBoardProfileImage(isFirst ? 0 : nearest.Count - 1);
+        ProfileLoader.instance.StartProfilePromise();
     }
 }

@@ -62,7 +62,7 @@ static void Run(string[] words)
     }
 }
 
-/// The open popup's texts, the shop's coin text and the worn outfit and ball.
+/// The open popup's texts, the shop's coin text, the worn outfit and ball, and the ranking's names.
 static string Status()
 {
     List<string> parts = new List<string> { "[" + Scenes.current + "]" };
@@ -82,6 +82,11 @@ static string Status()
         parts.Add("coin text: " + shop.coinText.text);
         parts.Add("outfit: " + (isSpecial ? "special " : "uniform ") + outfits[shop.curCostume]);
         parts.Add("ball: " + shop.ballStates[shop.curBall]);
+    }
+    RankingManager ranking = RankingManager.instance;
+    if (ranking != null)
+    {
+        parts.Add("ranking: " + string.Join(" | ", ranking.idTexts.Select(idText => idText.text).Where(text => text.Length > 0)));
     }
     return string.Join("  ", parts);
 }

@@ -6,8 +6,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each test starts on a new engine and an empty data folder, and builds its scenes through the
-/// example host's code.
+/// Each test starts on a new engine, an empty data folder and an empty leaderboard, and builds its
+/// scenes through the example host's code.
 /// </summary>
 public abstract class GameTest
 {
@@ -16,6 +16,7 @@ public abstract class GameTest
         EngineLoop.Reset();
         EngineLoop.sceneBuilder = Scenes.Build;
         Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+        Social.scores.Clear();
     }
 
     protected static ShopManager shop => ShopManager.instance;

@@ -90,34 +90,54 @@ public class RankingTests : GameTest
         Assert.Same(variedPicture, ProfileLoader.instance.myProfileImage.texture);
     }
 
+    /// <summary>
+    /// Beside the host's leaderboard: rankers that share a score, and more than six on each side.
+    /// </summary>
+    [Theory]
+    [InlineData(1200)]
+    [InlineData(3000)]
+    public void RankersThatArriveFillTheSlotsNearestThePlayerInRankOrder(long myValue)
+    {
+        BuildGame();
+        long[] values = { 1800, 1500, 1500, 1300, 1250, 1000, 700, 500, 400 };
+        for (int i = 0; i < values.Length; i++)
+        {
+            Social.users["ranker" + i] = new UserProfile { id = "ranker" + i, userName = "Ranker" + i, image = Scenes.Picture(i) };
+            Social.scores["ranker" + i] = values[i];
+        }
+        Social.scores[Social.localUser.id] = myValue;
+
+        EngineLoop.Frame(Scenes.FRAME_STEP);
+
+        bool isFirst = myValue > Social.scores.Values.Where(value => value != myValue).Max();
+        string[] side = Social.scores.Where(score => isFirst ? score.Value < myValue : score.Value > myValue)
+            .OrderByDescending(score => score.Value).Select(score => score.Key).ToArray();
+        string[] nearest = isFirst ? side.Take(6).ToArray() : side.Skip(side.Length - 6).ToArray();
+        RankingManager ranking = RankingManager.instance;
+        Assert.Equal(nearest.Select(id => Social.users[id].userName), ranking.idTexts.Select(idText => idText.text));
+        Assert.Equal(nearest.Select(id => Social.users[id].image), ranking.profileImages.Select(image => image.sprite.texture));
+        Assert.All(ranking.profileImageLoadingObjs, obj => Assert.False(obj.activeSelf));
+        Assert.Same(Social.users[isFirst ? nearest.First() : nearest.Last()].image, ranking.rankingBoardProfileImage.sprite.texture);
+        Assert.Same(ranking.rankingBoardProfileImage.sprite, StaticContainer.challengeProfileSprite);
+    }
+
     [Fact]
-    public void SixSlotsLoadInTurnAnUnknownUserStaysLoadingAndTheWaitedSlotGoesToTheBoard()
+    public void UnknownUserStaysLoadingAndIsNotQueuedAgain()
     {
         BuildGame();
         ProfileLoader loader = ProfileLoader.instance;
         RankingManager ranking = RankingManager.instance;
-        string[] ids = { "player1", "player2", "nobody", "player3", "player4", "player0" };
-        loader.WaitRankingBoardProfileImage(4);
 
-        for (int i = 0; i < ids.Length; i++) loader.LoadProfile(i, ids[i]);
-        Assert.Equal(ids.Length, loader.promiseList.Count);
+        loader.LoadProfile(0, "nobody");
         loader.StartProfilePromise();
-        Assert.Empty(loader.promiseList);
+        ranking.profileImageLoadingObjs[0].SetActive(false);
+        loader.LoadProfile(0, "nobody");
 
-        for (int i = 0; i < ids.Length; i++)
-        {
-            bool isKnown = Social.users.ContainsKey(ids[i]);
-            Assert.Equal(isKnown ? Social.users[ids[i]].userName : "Loading...", ranking.idTexts[i].text);
-            Assert.Equal(!isKnown, ranking.profileImageLoadingObjs[i].activeSelf);
-            Assert.Equal(!isKnown, loader.isConnectingProfiles[i]);
-            if (isKnown) Assert.Same(Social.users[ids[i]].image, ranking.profileImages[i].sprite.texture);
-            else Assert.Same(ranking.defaultProfileSprite, ranking.profileImages[i].sprite);
-        }
-        Assert.Same(ranking.profileImages[4].sprite, ranking.rankingBoardProfileImage.sprite);
-        Assert.Same(ranking.profileImages[4].sprite, StaticContainer.challengeProfileSprite);
-
-        loader.LoadProfile(2, "player1");
         Assert.Empty(loader.promiseList);
+        Assert.True(loader.isConnectingProfiles[0]);
+        Assert.Equal("Loading...", ranking.idTexts[0].text);
+        Assert.Same(ranking.defaultProfileSprite, ranking.profileImages[0].sprite);
+        Assert.True(ranking.profileImageLoadingObjs[0].activeSelf);
     }
 
     [Fact]
