@@ -83,8 +83,8 @@ public class ProfileLoader : MonoBehaviour
 
             Social.LoadUsers(new string[] { userId }, (profile) =>
             {
-                // An empty or null answer rejects the promise, leaving the slot marked as
-                // connecting and still in need of a load.
+                // An empty or null answer rejects the promise, leaving the slot still in need of a
+                // load.
                 if (profile != null && profile.Length > 0)
                 {
                     deferred.Resolve(profile);
@@ -100,18 +100,18 @@ public class ProfileLoader : MonoBehaviour
                 if (obj == null) return null;
 
                 IUserProfile[] profiles = (IUserProfile[])obj;
-                // When the first profile is null, the slot keeps its loading state and the result
-                // passes on unchanged.
+                isConnectingProfiles[userIndex] = false;
+                // When the first profile is null, the slot keeps showing "Loading..." and its need
+                // of a load, and the result passes on unchanged.
                 if (profiles == null || profiles[0] == null) return obj;
 
-                isConnectingProfiles[userIndex] = false;
                 isNeedProfiles[userIndex] = false;
                 rankerProfileNames[userIndex] = profiles[0].userName;
                 bool isDefaultImage = true;
                 // Samples 10 random pixels against the first; if all match, the picture is treated
                 // as a blank default and the default sprite stays. A varied picture can still pass
-                // by chance.
-                Color[] color = profiles[0].image.GetPixels();
+                // by chance. A missing picture counts as blank.
+                Color[] color = profiles[0].image == null ? new Color[1] : profiles[0].image.GetPixels();
                 Color temp = color[0];
                 for (int i = 0; i < 10; i++)
                 {
@@ -149,6 +149,7 @@ public class ProfileLoader : MonoBehaviour
             })
             .Fail(() =>
             {
+                isConnectingProfiles[userIndex] = false;
             });
         };
 
@@ -172,14 +173,13 @@ public class ProfileLoader : MonoBehaviour
 
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
-            // When the result is null, isConnectingMyProfile stays true, so every later call
-            // returns early.
-            if (profile == null || profile[0] == null) return;
+            // When the result is null or empty, the name stays unset, so a later call asks again.
+            isConnectingMyProfile = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
 
             Debug.Log("ProfileLoader > userId = " + userId);
             Debug.Log("ProfileLoader > name = " + profile[0].userName);
 
-            isConnectingMyProfile = false;
             myName = profile[0].userName;
 
             // A profile with no image keeps the name, and isDefaultImage stays true.
@@ -272,15 +272,16 @@ public class ProfileLoader : MonoBehaviour
 
         yield return null;
 
-        // Unlike the promise form, this callback does not check for a null or empty result or a
-        // null image.
+        // As in the promise form, a null or empty result leaves the slot in need of a load, and a
+        // missing picture counts as blank.
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
             isConnectingProfiles[0] = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
             isNeedProfiles[0] = false;
             rankerProfileNames[0] = profile[0].userName;
             bool isDefaultImage = true;
-            Color[] color = profile[0].image.GetPixels();
+            Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
             Color temp = color[0];
             for (int i = 0; i < 10; i++)
             {
@@ -326,10 +327,11 @@ public class ProfileLoader : MonoBehaviour
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
             isConnectingProfiles[1] = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
             isNeedProfiles[1] = false;
             rankerProfileNames[1] = profile[0].userName;
             bool isDefaultImage = true;
-            Color[] color = profile[0].image.GetPixels();
+            Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
             Color temp = color[0];
             for (int i = 0; i < 10; i++)
             {
@@ -375,10 +377,11 @@ public class ProfileLoader : MonoBehaviour
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
             isConnectingProfiles[2] = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
             isNeedProfiles[2] = false;
             rankerProfileNames[2] = profile[0].userName;
             bool isDefaultImage = true;
-            Color[] color = profile[0].image.GetPixels();
+            Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
             Color temp = color[0];
             for (int i = 0; i < 10; i++)
             {
@@ -424,10 +427,11 @@ public class ProfileLoader : MonoBehaviour
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
             isConnectingProfiles[3] = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
             isNeedProfiles[3] = false;
             rankerProfileNames[3] = profile[0].userName;
             bool isDefaultImage = true;
-            Color[] color = profile[0].image.GetPixels();
+            Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
             Color temp = color[0];
             for (int i = 0; i < 10; i++)
             {
@@ -473,10 +477,11 @@ public class ProfileLoader : MonoBehaviour
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
             isConnectingProfiles[4] = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
             isNeedProfiles[4] = false;
             rankerProfileNames[4] = profile[0].userName;
             bool isDefaultImage = true;
-            Color[] color = profile[0].image.GetPixels();
+            Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
             Color temp = color[0];
             for (int i = 0; i < 10; i++)
             {
@@ -522,10 +527,11 @@ public class ProfileLoader : MonoBehaviour
         Social.LoadUsers(new string[] { userId }, (profile) =>
         {
             isConnectingProfiles[5] = false;
+            if (profile == null || profile.Length == 0 || profile[0] == null) return;
             isNeedProfiles[5] = false;
             rankerProfileNames[5] = profile[0].userName;
             bool isDefaultImage = true;
-            Color[] color = profile[0].image.GetPixels();
+            Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
             Color temp = color[0];
             for (int i = 0; i < 10; i++)
             {

@@ -71,13 +71,14 @@ public class RankingTests : GameTest
     }
 
     [Fact]
-    public void OwnProfileKeepsAVariedPictureAndCountsAOneColourPictureAsDefault()
+    public void OwnProfileLoadsAfterAnUnknownAnswerAndKeepsOnlyAVariedPicture()
     {
         Texture2D variedPicture = Scenes.Picture(1);
         Social.users["plain"] = new UserProfile { id = "plain", userName = "Plain", image = new Texture2D(4, 4) };
         Social.users["varied"] = new UserProfile { id = "varied", userName = "Varied", image = variedPicture };
 
         Scenes.Start();
+        ProfileLoader.instance.LoadMyProfile("nobody");
         ProfileLoader.instance.LoadMyProfile("plain");
         Assert.Equal("Plain", ProfileLoader.instance.myName);
         Assert.True(ProfileLoader.instance.isDefaultImage);
@@ -122,22 +123,24 @@ public class RankingTests : GameTest
     }
 
     [Fact]
-    public void UnknownUserStaysLoadingAndIsNotQueuedAgain()
+    public void UnknownUserIsAskedAgainAndAUserWithNoPictureShowsTheDefaultPicture()
     {
         BuildGame();
         ProfileLoader loader = ProfileLoader.instance;
         RankingManager ranking = RankingManager.instance;
+        Social.users["blank"] = new UserProfile { id = "blank", userName = "Blank" };
 
         loader.LoadProfile(0, "nobody");
+        loader.LoadProfile(1, "blank");
         loader.StartProfilePromise();
-        ranking.profileImageLoadingObjs[0].SetActive(false);
         loader.LoadProfile(0, "nobody");
 
-        Assert.Empty(loader.promiseList);
-        Assert.True(loader.isConnectingProfiles[0]);
+        Assert.Single(loader.promiseList);
         Assert.Equal("Loading...", ranking.idTexts[0].text);
         Assert.Same(ranking.defaultProfileSprite, ranking.profileImages[0].sprite);
-        Assert.True(ranking.profileImageLoadingObjs[0].activeSelf);
+        Assert.Equal("Blank", ranking.idTexts[1].text);
+        Assert.Same(ranking.defaultProfileSprite, ranking.profileImages[1].sprite);
+        Assert.False(ranking.profileImageLoadingObjs[1].activeSelf);
     }
 
     [Fact]
