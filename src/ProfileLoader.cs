@@ -83,6 +83,7 @@ public class ProfileLoader : MonoBehaviour
 
             Social.LoadUsers(new string[] { userId }, (profile) =>
             {
+                isConnectingProfiles[userIndex] = false;
                 // An empty or null answer rejects the promise, leaving the slot still in need of a
                 // load.
                 if (profile != null && profile.Length > 0)
@@ -100,7 +101,6 @@ public class ProfileLoader : MonoBehaviour
                 if (obj == null) return null;
 
                 IUserProfile[] profiles = (IUserProfile[])obj;
-                isConnectingProfiles[userIndex] = false;
                 // When the first profile is null, the slot keeps showing "Loading..." and its need
                 // of a load, and the result passes on unchanged.
                 if (profiles == null || profiles[0] == null) return obj;
@@ -149,7 +149,6 @@ public class ProfileLoader : MonoBehaviour
             })
             .Fail(() =>
             {
-                isConnectingProfiles[userIndex] = false;
             });
         };
 
