@@ -112,11 +112,11 @@ public class ProfileLoader : MonoBehaviour
                 // as a blank default and the default sprite stays. A varied picture can still pass
                 // by chance. A missing picture counts as blank.
                 Color[] color = profiles[0].image == null ? new Color[1] : profiles[0].image.GetPixels();
-                Color temp = color[0];
+                Color firstColor = color[0];
                 for (int i = 0; i < 10; i++)
                 {
-                    int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                    if (temp != color[randomTemp])
+                    int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                    if (firstColor != color[randomIndex])
                     {
                         isDefaultImage = false;
                         break;
@@ -185,11 +185,11 @@ public class ProfileLoader : MonoBehaviour
             if (null == profile[0].image) return;
 
             Color[] color = profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
@@ -281,11 +281,11 @@ public class ProfileLoader : MonoBehaviour
             rankerProfileNames[0] = profile[0].userName;
             bool isDefaultImage = true;
             Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
@@ -331,11 +331,11 @@ public class ProfileLoader : MonoBehaviour
             rankerProfileNames[1] = profile[0].userName;
             bool isDefaultImage = true;
             Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
@@ -381,11 +381,11 @@ public class ProfileLoader : MonoBehaviour
             rankerProfileNames[2] = profile[0].userName;
             bool isDefaultImage = true;
             Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
@@ -431,11 +431,11 @@ public class ProfileLoader : MonoBehaviour
             rankerProfileNames[3] = profile[0].userName;
             bool isDefaultImage = true;
             Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
@@ -481,11 +481,11 @@ public class ProfileLoader : MonoBehaviour
             rankerProfileNames[4] = profile[0].userName;
             bool isDefaultImage = true;
             Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
@@ -531,11 +531,11 @@ public class ProfileLoader : MonoBehaviour
             rankerProfileNames[5] = profile[0].userName;
             bool isDefaultImage = true;
             Color[] color = profile[0].image == null ? new Color[1] : profile[0].image.GetPixels();
-            Color temp = color[0];
+            Color firstColor = color[0];
             for (int i = 0; i < 10; i++)
             {
-                int randomTemp = UnityEngine.Random.Range(0, color.Length);
-                if (temp != color[randomTemp])
+                int randomIndex = UnityEngine.Random.Range(0, color.Length);
+                if (firstColor != color[randomIndex])
                 {
                     isDefaultImage = false;
                     break;
