@@ -8,12 +8,12 @@ public class ParticleAnimator : MonoBehaviour
 {
     ParticleSystem particle;
     float lastTime;
-    float duration = 0f;
+    float elapsedTime = 0f;
 
     void OnEnable()
     {
         particle = GetComponent<ParticleSystem>();
-        duration = 0f;
+        elapsedTime = 0f;
 
         lastTime = Time.realtimeSinceStartup;
         // Restarts the system at time zero each time the object is enabled.
@@ -24,17 +24,17 @@ public class ParticleAnimator : MonoBehaviour
     void Update()
     {
         float deltaTime = Time.realtimeSinceStartup - lastTime;
-        Debug.Log("deltaTime = " + (deltaTime));
+        Debug.Log("deltaTime = " + deltaTime);
 
         // Advances by the real time since the last frame without restarting, so the effect runs on
         // while the game is paused.
         particle.Simulate(deltaTime, true, false);
         lastTime = Time.realtimeSinceStartup;
 
-        duration += Time.unscaledDeltaTime;
+        elapsedTime += Time.unscaledDeltaTime;
         // Elapsed time counts unscaled time, so the object turns off after one system duration
         // even when the time scale is zero.
-        if (duration >= particle.duration)
+        if (elapsedTime >= particle.duration)
         {
             gameObject.SetActive(false);
         }
