@@ -13,7 +13,7 @@ public class LogoSceneChange : MonoBehaviour
     public GameObject loadingObj;
     public AudioSource audioSource;
 
-    private Color tempColor = new Color(1f, 1f, 1f, 0f);
+    private Color logoColor = new Color(1f, 1f, 1f, 0f);
 
     public PopupTextManager exitPopupTextManager;
     private bool isShowPopup = false;
@@ -157,20 +157,20 @@ public class LogoSceneChange : MonoBehaviour
 
         // Alpha rises 0.05 every 0.05 s, about 20 steps or 1 s to full; float drift may end it
         // slightly above 1.
-        while (tempColor.a < 1.0f)
+        while (logoColor.a < 1.0f)
         {
-            tempColor.a += 0.05f;
-            logoSprite.color = tempColor;
+            logoColor.a += 0.05f;
+            logoSprite.color = logoColor;
             yield return new WaitForSeconds(0.05f);
         }
 
         yield return new WaitForSeconds(1f);
 
         // Fade out mirrors the fade in and may end slightly below 0.
-        while (tempColor.a > 0f)
+        while (logoColor.a > 0f)
         {
-            tempColor.a -= 0.05f;
-            logoSprite.color = tempColor;
+            logoColor.a -= 0.05f;
+            logoSprite.color = logoColor;
             yield return new WaitForSeconds(0.05f);
         }
 
