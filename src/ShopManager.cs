@@ -951,7 +951,7 @@ public class ShopManager : MonoBehaviour
     public void ClickPrevBall()
     {
         SFXManager.instance.SFXPlay(SFXManager.SFXType.ButtonClick);
-        ballShopPage--; ;
+        ballShopPage--;
         InitBallShop();
     }
 
