@@ -63,13 +63,13 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The shop's pages show 3 tabs, 4 special items, 4 uniform lockers and 8 ball lockers; the
-    /// sprites and animator controllers have one entry per item of the data.
+    /// The shop's pages show one object per tab, 4 special items, 4 uniform lockers and 8 ball
+    /// lockers; the sprites and animator controllers have one entry per item of the data.
     /// </summary>
     private static int ShopSlots(string field)
     {
         bool isPerItem = field.EndsWith("Sprites") || field.EndsWith("Controllers");
-        if (field.Contains("Tap")) return 3;
+        if (field.Contains("Tap")) return (int)ShopManager.TAP_TYPE.ENUM_LENGTH;
         if (field.StartsWith("special")) return isPerItem ? DataIOUtil.GetSpecialShopDataKeyCount() : 4;
         if (field.StartsWith("ball") || field == "lockerBallImages") return isPerItem ? DataIOUtil.GetBallShopDataKeyCount() : 8;
         return isPerItem ? DataIOUtil.GetCostumeDataKeyCount() : 4;
